@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class CameraShakeController : MonoBehaviour
+{
+    public Vector2 vel;
+    public float k;
+    public int STEPS;
+    public float friction;
+
+    void FixedUpdate()
+    {
+        for (int i = 0; i < STEPS; i++)
+        {
+            float mg = transform.localPosition.magnitude * k;
+            Vector2 d = -transform.localPosition.normalized;
+            d *= mg;
+            vel += d / STEPS;
+            transform.localPosition += (Vector3)vel / STEPS;
+            vel *= 1 - friction / STEPS;
+        }
+    }
+}

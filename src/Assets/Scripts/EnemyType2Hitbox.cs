@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class EnemyType2Hitbox : MonoBehaviour
+{
+    public GameObject death_dust;
+
+    void OnCollisionEnter2D(Collision2D col)
+    {
+        Rigidbody2D rb = col.gameObject.GetComponent<Rigidbody2D>();
+        PlayerController p = col.gameObject.GetComponent<PlayerController>();
+        Destroy(transform.gameObject);
+        col.gameObject.GetComponent<PlayerController>().kill_sound.Play();
+        Instantiate(death_dust, transform.position, Quaternion.identity);
+        p.shake_controller.transform.localPosition = new Vector2(0, -0.2f);
+    }
+}

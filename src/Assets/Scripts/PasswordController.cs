@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class PasswordController : MonoBehaviour
+{
+    public DisplayController[] displays;
+    public int[] password;
+    private bool activated = false;
+    public UnityEvent action_;
+
+    public void action()
+    {
+        if (!activated)
+        {
+            bool cool = true;
+            for (int i = 0; i < displays.Length; i++)
+            {
+                if (displays[i].state != password[i])
+                {
+                    cool = false;
+                    break;
+                }
+            }
+            if (cool)
+            {
+                action_.Invoke();
+                activated = true;
+            }
+        }
+    }
+}

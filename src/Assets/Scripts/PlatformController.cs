@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class PlatformController : MonoBehaviour
+{
+    public float speed;
+    public Vector2 start;
+    public Vector2 target;
+
+    void FixedUpdate()
+    {
+        transform.position = Vector2.MoveTowards(transform.position, target, speed * Time.fixedDeltaTime);
+        if ((Vector2)transform.position == target)
+        {
+            Vector2 v = start;
+            start = target;
+            target = v;
+        }
+    }
+
+    void OnCollisionEnter2D(Collision2D col)
+    {
+        if (col.gameObject.tag == "Player" && col.transform.parent == null)
+            col.transform.parent = transform;
+    }
+
+    void OnCollisionExit2D(Collision2D col)
+    {
+        if (col.gameObject.tag == "Player" && col.transform.parent == transform)
+            col.transform.parent = null;
+    }
+
+    void OnDrawGizmos()
+    {
+        Gizmos.color = Color.red;
+        Gizmos.DrawLine(start, target);
+    }
+}
