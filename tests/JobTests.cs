@@ -289,6 +289,12 @@ public class JobTests : IDisposable
     [Fact]
     public void EnemyType2GoesAtAnyTouch()
     {
+        GameObject crate = new GameObject("Crate");
+        crate.transform.position = new Vector3(26, 1.5f, 0);
+        crate.AddComponent<BoxCollider2D>();
+        crate.AddComponent<Rigidbody2D>();
+        Hold(1);
+        Assert.NotNull(Find("Enemy 2"));
         Place(25, 0.5f);
         Hold(1);
         Assert.Null(Find("Enemy 2"));

@@ -6,6 +6,8 @@ public class EnemyType2Hitbox : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D col)
     {
+        if (col.gameObject.tag != "Player")
+            return;
         Rigidbody2D rb = col.gameObject.GetComponent<Rigidbody2D>();
         PlayerController p = col.gameObject.GetComponent<PlayerController>();
         Destroy(transform.gameObject);
