@@ -28,7 +28,7 @@ public class EnemyAppearEffect : MonoBehaviour
         } else
         {
             if (!pass && state)
-                StartCoroutine(dissappear());
+                StartCoroutine(disappear());
         }
 
     }
@@ -58,7 +58,7 @@ public class EnemyAppearEffect : MonoBehaviour
         pass = false;
     }
 
-    IEnumerator dissappear()
+    IEnumerator disappear()
     {
         move.speed = 0.5f;
         pass = false;

@@ -22,10 +22,10 @@ public class TeleportController : MonoBehaviour
     public void teleport(int scene)
     {
         if (!is_teleporting)
-            StartCoroutine(dissapear(scene));
+            StartCoroutine(disappear(scene));
     }
 
-    IEnumerator dissapear(int scene)
+    IEnumerator disappear(int scene)
     {
         is_teleporting = true;
         teleport_sound.Play();
