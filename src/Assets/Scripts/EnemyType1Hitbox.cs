@@ -15,10 +15,8 @@ public class EnemyType1Hitbox : MonoBehaviour
     void OnCollisionEnter2D(Collision2D col)
     {
         if (col.gameObject.tag == "Player") {
-            bool anim = false;
-            if (!anim)
-                anim = col.transform.position.y - transform.position.y > height;
-            if (anim)
+            bool from_above = col.transform.position.y - transform.position.y > height;
+            if (from_above)
             {
                 Rigidbody2D rb = col.gameObject.GetComponent<Rigidbody2D>();
                 PlayerController p = col.gameObject.GetComponent<PlayerController>();
@@ -34,7 +32,7 @@ public class EnemyType1Hitbox : MonoBehaviour
                     Destroy(transform.gameObject);
                     Instantiate(death_dust, transform.position, Quaternion.identity);
                 }
-                col.gameObject.GetComponent<PlayerController>().kill_sound.Play();
+                p.kill_sound.Play();
                 p.shake_controller.transform.localPosition = new Vector2(0, -0.4f);
             } else
             {

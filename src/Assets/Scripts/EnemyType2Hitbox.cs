@@ -8,10 +8,9 @@ public class EnemyType2Hitbox : MonoBehaviour
     {
         if (col.gameObject.tag != "Player")
             return;
-        Rigidbody2D rb = col.gameObject.GetComponent<Rigidbody2D>();
         PlayerController p = col.gameObject.GetComponent<PlayerController>();
         Destroy(transform.gameObject);
-        col.gameObject.GetComponent<PlayerController>().kill_sound.Play();
+        p.kill_sound.Play();
         Instantiate(death_dust, transform.position, Quaternion.identity);
         p.shake_controller.transform.localPosition = new Vector2(0, -0.2f);
     }
