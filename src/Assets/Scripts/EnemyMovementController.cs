@@ -13,9 +13,9 @@ public class EnemyMovementController : MonoBehaviour
         transform.localPosition = pos;
         if (pos.x == target)
         {
-            float z = start;
+            float old_start = start;
             start = target;
-            target = z;
+            target = old_start;
         }
     }
 

@@ -39,8 +39,8 @@ public class InterfaceController : MonoBehaviour
         float target = Mathf.Lerp(shade.GetFloat("_Shade"), paused ? pause_shade : 0, 0.3f);
         shade.SetFloat("_Shade", target);
         Color labelcol = labels[2].color;
-        float target2 = Mathf.Lerp(labelcol.a, paused && !dead ? 1f : 0f, 0.3f);
-        labelcol.a = target2;
+        float alpha = Mathf.Lerp(labelcol.a, paused && !dead ? 1f : 0f, 0.3f);
+        labelcol.a = alpha;
         labels[2].color = labelcol;
     }
 
@@ -56,8 +56,8 @@ public class InterfaceController : MonoBehaviour
             float factor = (Time.time - start) / time;
             if (factor > 1)
                 factor = 1;
-            Vector3 delta = new Vector3(0, 14f - 8f * factor, labels[0].transform.localPosition.z);
-            labels[0].transform.localPosition = delta;
+            Vector3 pos = new Vector3(0, 14f - 8f * factor, labels[0].transform.localPosition.z);
+            labels[0].transform.localPosition = pos;
             if (factor == 1)
                 break;
             yield return new WaitForEndOfFrame();

@@ -12,16 +12,16 @@ public class PasswordController : MonoBehaviour
     {
         if (!activated)
         {
-            bool cool = true;
+            bool matches = true;
             for (int i = 0; i < displays.Length; i++)
             {
                 if (displays[i].state != password[i])
                 {
-                    cool = false;
+                    matches = false;
                     break;
                 }
             }
-            if (cool)
+            if (matches)
             {
                 action_.Invoke();
                 activated = true;
