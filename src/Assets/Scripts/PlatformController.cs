@@ -11,9 +11,9 @@ public class PlatformController : MonoBehaviour
         transform.position = Vector2.MoveTowards(transform.position, target, speed * Time.fixedDeltaTime);
         if ((Vector2)transform.position == target)
         {
-            Vector2 v = start;
+            Vector2 old_start = start;
             start = target;
-            target = v;
+            target = old_start;
         }
     }
 
