@@ -11,10 +11,10 @@ public class CameraShakeController : MonoBehaviour
     {
         for (int i = 0; i < STEPS; i++)
         {
-            float mg = transform.localPosition.magnitude * k;
-            Vector2 d = -transform.localPosition.normalized;
-            d *= mg;
-            vel += d / STEPS;
+            float force = transform.localPosition.magnitude * k;
+            Vector2 pull = -transform.localPosition.normalized;
+            pull *= force;
+            vel += pull / STEPS;
             transform.localPosition += (Vector3)vel / STEPS;
             vel *= 1 - friction / STEPS;
         }

@@ -46,8 +46,8 @@ public class PlayerController : MonoBehaviour
         }
         if (head && !trick_played)
         {
-            float a = Vector2.Angle(Vector2.up, transform.up);
-            if (a > 150)
+            float angle = Vector2.Angle(Vector2.up, transform.up);
+            if (angle > 150)
             {
                 trick_played = true;
                 trick_sound.Play();
